@@ -186,6 +186,7 @@ public class GameHelper : MonoBehaviour
         {//waiting image create.
             yield return new WaitForSeconds(0.05f);
         }
+        ShareSheet.Share(screenShotPath, text);
     }
 
     public enum EGameMode

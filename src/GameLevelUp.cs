@@ -130,7 +130,7 @@ public class GameLevelUp : MonoBehaviour
             panel.GetComponent<RectTransform>()
                 .DOShakeScale(.5f, Vector3.one * .02f, 10, 90, true);
 
-            if (GameHelper.Instance.GameMode == GameMode.PLAY)
+            if (GameHelper.Instance.GameMode == GameHelper.EGameMode.NormalMode)
             {
                 // Replaying an older level awards nothing and shows +0; coins are only granted
                 // when the current level is the newest one reached.

@@ -5,10 +5,7 @@ using UnityEngine.UI;
 using System;
 using DG.Tweening;
 using System.Linq;
-using Vectrosity;
 using UnityEngine.Purchasing;
-using Assets.Scripts;
-using Assets.Scripts.GUI.Abstraction;
 
 /// <summary>
 /// Modal for the level's bonus words: Init lays out the slots, Show picks one of three states (in
@@ -286,9 +283,9 @@ public class GamePrizeBox : MonoBehaviour
 	{
 		AudioControl.Instance.PlaySound(AudioControl.EAudioClip.ButtonClick_SFX);
 
-		// Gold mode just closes the box; other modes keep it open and swap collect for home and
+		// Normal mode just closes the box; other modes keep it open and swap collect for home and
 		// next.
-		if (GameHelper.Instance.GameMode == GameHelper.EGameMode.Gold)
+		if (GameHelper.Instance.GameMode == GameHelper.EGameMode.NormalMode)
 		{
 			Sequence sequence = DOTween.Sequence();
 
