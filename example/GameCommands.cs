@@ -145,8 +145,9 @@ public static class GameCommands
     }
 
     /// <summary>
-    /// Prints each active object under the named one (or the whole scene): its path, its text and
-    /// its image's sprite and fill.
+    /// Prints each active object under the named one (or the whole scene): its path, its text, its
+    /// image's sprite and fill, its position, scale and z rotation where they are not the default, a
+    /// scroll rect's normalized position and a slider's value.
     /// </summary>
     private static void Show(string name)
     {
@@ -173,6 +174,29 @@ public static class GameCommands
             if (image != null && image.fillAmount != 1)
             {
                 line += " fill=" + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture);
+            }
+            RectTransform rectTransform = (RectTransform)item.Value.transform;
+            if (rectTransform.anchoredPosition.x != 0 || rectTransform.anchoredPosition.y != 0)
+            {
+                line += " position=" + rectTransform.anchoredPosition;
+            }
+            if (rectTransform.localScale.x != 1 || rectTransform.localScale.y != 1 || rectTransform.localScale.z != 1)
+            {
+                line += " scale=" + rectTransform.localScale;
+            }
+            if (rectTransform.localEulerAngles.z != 0)
+            {
+                line += " rotation=" + rectTransform.localEulerAngles.z.ToString("0.##", CultureInfo.InvariantCulture);
+            }
+            ScrollRect scrollRect = item.Value.GetComponent<ScrollRect>();
+            if (scrollRect != null)
+            {
+                line += " scroll=" + scrollRect.normalizedPosition;
+            }
+            Slider slider = item.Value.GetComponent<Slider>();
+            if (slider != null)
+            {
+                line += " value=" + slider.value.ToString("0.##", CultureInfo.InvariantCulture);
             }
             Console.WriteLine(line);
         }

@@ -93,6 +93,9 @@ public static class GameScene
             MakeLevelIcon("Level" + level, levelsPanel);
         }
         gameMap.scrollRect = scrollRect;
+        scrollRect.viewport = (RectTransform)viewport.transform;
+        scrollRect.content = (RectTransform)content.transform;
+        scrollRect.onValueChanged.AddListener(gameMap.OnValueChange);
         gameMap.MapTutorialGameObject = Make("MapTutorial", map, false);
 
         GameObject top = Make("Top", map);
@@ -100,6 +103,9 @@ public static class GameScene
         GameObject bonusWordParent = Make("BonusWordParent", map, false);
         GameObject bonusWordPanel = Make("BonusWordPanel", bonusWordParent);
         ScrollRect bonusWordScrollRect = Add<ScrollRect>("BonusWordScrollView", bonusWordPanel);
+        bonusWordScrollRect.onValueChanged.AddListener(gameMap.OnScrollViewValueChanged);
+        Slider bonusWordSlider = Add<Slider>("BonusWordSlider", bonusWordPanel);
+        bonusWordSlider.onValueChanged.AddListener(gameMap.OnSliderValueChanged);
         MakeButton("CloseButton", bonusWordPanel, gameMap.OnCloseButtonClicked);
         Set(gameMap,
             "levelsPanel", levelsPanel.transform,
@@ -114,7 +120,7 @@ public static class GameScene
             "bonusWordPanelTransform", bonusWordPanel.transform,
             "bonusWordContentTransform", Make("BonusWordContent", bonusWordScrollRect.gameObject).transform,
             "bonusWordScrollRect", bonusWordScrollRect,
-            "bonusWordSlider", Add<Slider>("BonusWordSlider", bonusWordPanel),
+            "bonusWordSlider", bonusWordSlider,
             "coinsText", Add<Text>("CoinsText", top),
             "levelText", Add<Text>("LevelText", top));
         return gameMap;
@@ -246,7 +252,7 @@ public static class GameScene
 
     /// <summary>
     /// The shop's items: the rewarded item, remove-ads in the short layout, two coin packs and
-    /// remove-ads in the full layout.
+    /// remove-ads in the full layout. The shop starts in the short layout.
     /// </summary>
     private static GameShopping BuildShopping(GameObject canvas)
     {
@@ -277,6 +283,7 @@ public static class GameScene
             "CoinsImage", Add<Image>("CoinsImage", purchased),
             "adsImage", Add<Image>("AdsImage", purchased),
             "IconText", Add<Text>("IconText", purchased));
+        gameShopping.UpdateRewardedButton(false);
         return gameShopping;
     }
 

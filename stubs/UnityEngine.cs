@@ -384,7 +384,7 @@ namespace UnityEngine
                     {
                         field.SetValue(this, copies[value]);
                     }
-                    else if (value is Events.UnityEvent)
+                    else if (value is Events.UnityEventBase)
                     {
                         field.SetValue(this, Activator.CreateInstance(value.GetType()));
                     }
@@ -947,8 +947,13 @@ namespace UnityEngine
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
+    public delegate void UnityAction<T>(T arg);
 
-    public class UnityEvent
+    public abstract class UnityEventBase
+    {
+    }
+
+    public class UnityEvent : UnityEventBase
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
 
@@ -967,6 +972,24 @@ namespace UnityEngine.Events
             foreach (UnityAction listener in listeners.ToList())
             {
                 listener();
+            }
+        }
+    }
+
+    public class UnityEvent<T> : UnityEventBase
+    {
+        private readonly List<UnityAction<T>> listeners = new List<UnityAction<T>>();
+
+        public void AddListener(UnityAction<T> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void Invoke(T arg)
+        {
+            foreach (UnityAction<T> listener in listeners.ToList())
+            {
+                listener(arg);
             }
         }
     }
@@ -1008,7 +1031,49 @@ namespace UnityEngine.UI
     public class ScrollRect : Behaviour
     {
         public bool vertical = true;
-        public Vector2 normalizedPosition;
+        public RectTransform content;
+        public RectTransform viewport;
+        public Events.UnityEvent<Vector2> onValueChanged = new Events.UnityEvent<Vector2>();
+        private Vector2 position;
+
+        /// <summary>
+        /// Where the content, a child of the viewport, stands in it on each axis where it is
+        /// larger: 0 with their bottom (left) edges together, 1 with their top (right) edges
+        /// together. An axis where the content is no larger keeps the value set.
+        /// </summary>
+        public Vector2 normalizedPosition
+        {
+            get
+            {
+                if (content == null || viewport == null)
+                {
+                    return position;
+                }
+                Rect contentRect = content.rect;
+                Rect viewRect = viewport.rect;
+                return new Vector2(
+                    contentRect.width > viewRect.width ? (viewRect.x - content.localPosition.x - contentRect.x) / (contentRect.width - viewRect.width) : position.x,
+                    contentRect.height > viewRect.height ? (viewRect.y - content.localPosition.y - contentRect.y) / (contentRect.height - viewRect.height) : position.y);
+            }
+            set
+            {
+                Vector2 previous = normalizedPosition;
+                position = value;
+                if (content != null && viewport != null)
+                {
+                    Rect contentRect = content.rect;
+                    Rect viewRect = viewport.rect;
+                    content.localPosition = new Vector3(
+                        contentRect.width > viewRect.width ? viewRect.x - contentRect.x - value.x * (contentRect.width - viewRect.width) : content.localPosition.x,
+                        contentRect.height > viewRect.height ? viewRect.y - contentRect.y - value.y * (contentRect.height - viewRect.height) : content.localPosition.y,
+                        content.localPosition.z);
+                }
+                if (previous.x != value.x || previous.y != value.y)
+                {
+                    onValueChanged.Invoke(value);
+                }
+            }
+        }
 
         public float verticalNormalizedPosition
         {
@@ -1019,6 +1084,20 @@ namespace UnityEngine.UI
 
     public class Slider : Behaviour
     {
-        public float value;
+        public Events.UnityEvent<float> onValueChanged = new Events.UnityEvent<float>();
+        private float current;
+
+        public float value
+        {
+            get { return current; }
+            set
+            {
+                if (current != value)
+                {
+                    current = value;
+                    onValueChanged.Invoke(value);
+                }
+            }
+        }
     }
 }

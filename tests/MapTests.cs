@@ -46,7 +46,7 @@ public class MapTests : GameTestBase
     }
 
     [Fact]
-    public void CloudDriftsButtonShakesAndScrollIsCapped()
+    public void CloudDriftsAndButtonShakes()
     {
         Start("MaxLevel=2", "Chapters=1:0:0:");
         RectTransform cloud = (RectTransform)GameCommands.Find("GameMap/Cloud").transform;
@@ -61,9 +61,18 @@ public class MapTests : GameTestBase
         }
         Assert.True(cloud.anchoredPosition.x < x);
         Assert.True(isBack);
+    }
 
-        Run("call GameMap.OnValueChange 0,0.95");
-        Assert.Equal(0.9f, CanvasControl.Instance.gameMap.scrollRect.verticalNormalizedPosition);
+    [Fact]
+    public void MapOpensCentredOnTheCurrentLevelAndScrollIsCapped()
+    {
+        Start("MaxLevel=120");
+        RectTransform content = CanvasControl.Instance.gameMap.scrollRect.content;
+        Assert.Equal(0, content.anchoredPosition.y + ((RectTransform)GameCommands.Find("Level120").transform).anchoredPosition.y, 1);
+
+        GameHelper.player.SetMaxLevel(200);
+        Run("call GameMap.Show true", "wait 1");
+        Assert.Equal(0.9f, CanvasControl.Instance.gameMap.scrollRect.verticalNormalizedPosition, 3);
     }
 
     [Fact]
@@ -76,10 +85,12 @@ public class MapTests : GameTestBase
         Run("click BonusWordButton", "wait 1");
         Assert.Equal(new[] { 1, 3 }, CanvasControl.Instance.gameMap.BonusLevelList);
         Assert.Equal("1/2", TextOf("BonusWordContent/LevelIcon(Clone)/BonusText"));
-        Run("call GameMap.OnSliderValueChanged 0.3");
-        Assert.Equal(0.3f, GameCommands.Find("BonusWordScrollView").GetComponent<UnityEngine.UI.ScrollRect>().verticalNormalizedPosition);
-        Run("call GameMap.OnScrollViewValueChanged 0,0.6");
-        Assert.Equal(0.6f, GameCommands.Find("BonusWordSlider").GetComponent<UnityEngine.UI.Slider>().value);
+        UnityEngine.UI.ScrollRect scrollRect = GameCommands.Find("BonusWordScrollView").GetComponent<UnityEngine.UI.ScrollRect>();
+        UnityEngine.UI.Slider slider = GameCommands.Find("BonusWordSlider").GetComponent<UnityEngine.UI.Slider>();
+        slider.value = 0.3f;
+        Assert.Equal(0.3f, scrollRect.verticalNormalizedPosition);
+        scrollRect.verticalNormalizedPosition = 0.6f;
+        Assert.Equal(0.6f, slider.value);
 
         Run("click BonusWordPanel/CloseButton", "wait 1");
         Assert.False(Shown("BonusWordParent"));

@@ -77,7 +77,7 @@ public class SettingsShopTests : GameTestBase
             Assert.Equal(("300", "300"), (TextOf("IconText"), TextOf("Top/CoinsText")));
             Assert.True(Shown("CoinsImage"));
 
-            Run("call GameShopping.Show", "click RemoveAdsItem");
+            Run("call GameShopping.Show", "click RemoveAdsShortItem");
             Assert.True(Shown("AdsImage"));
             Assert.False(Shown("IconText"));
             Assert.True(GameHelper.player.IsPaid);
@@ -95,11 +95,12 @@ public class SettingsShopTests : GameTestBase
     public void RewardedSwitchChangesItemsAndBackground()
     {
         Start();
-        Run("click GameMap/ShopButton", "call GameShopping.UpdateRewardedButton false");
+        Run("click GameMap/ShopButton", "call GameShopping.UpdateRewardedButton true");
+        Assert.Equal("shop_bg", SpriteOf("GameShopping/Panel/Bg"));
+        Assert.Equal((true, false, true), (Shown("RewardedItem"), Shown("RemoveAdsShortItem"), Shown("RemoveAdsItem")));
+        Run("call GameShopping.UpdateRewardedButton false");
         Assert.Equal("shop_bg_short", SpriteOf("GameShopping/Panel/Bg"));
         Assert.Equal((false, true, false), (Shown("RewardedItem"), Shown("RemoveAdsShortItem"), Shown("RemoveAdsItem")));
-        Run("call GameShopping.UpdateRewardedButton true");
-        Assert.Equal((true, false, true), (Shown("RewardedItem"), Shown("RemoveAdsShortItem"), Shown("RemoveAdsItem")));
     }
 
     [Fact]
