@@ -301,6 +301,7 @@ public class GamePrizeBox : MonoBehaviour
 
 				if (isCollected == false)
 				{
+					isCollected = true;
 					// Coins are granted after the shrink finishes, and only if the panel stays
 					// alive until then.
 					GameHelper.player.ChangeCoins(prizeCoins);
@@ -330,6 +331,7 @@ public class GamePrizeBox : MonoBehaviour
 
 				if (isCollected == false)
 				{
+					isCollected = true;
 					GameHelper.player.ChangeCoins(prizeCoins);
 					GameHelper.player.SetIsCollected(CanvasControl.Instance.CurrentLevel, true);
 					GameHelper.player.SetIsFoundAllPrize(CanvasControl.Instance.CurrentLevel, true);

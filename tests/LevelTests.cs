@@ -73,7 +73,7 @@ public class LevelTests : GameTestBase
         Assert.True(Shown("CollectButton"));
         Assert.False(Shown("GamePrizeBox/Panel/CloseButton"));
 
-        Run("click CollectButton", "wait 1");
+        Run("click CollectButton", "click CollectButton", "wait 1");
         Assert.False(Shown("GamePrizeBox"));
         Assert.Equal(2 * GameHelper.BonusCoin, Coins);
         Assert.True(GameHelper.player.playerChapterInfoDictionary[1].IsCollected);
