@@ -160,6 +160,7 @@ public class GamePrizeBox : MonoBehaviour
 
 			collectButton.gameObject.SetActive(false);
 			closeButton.gameObject.SetActive(true);
+			closeCornerButton.gameObject.SetActive(true);
 
 			topTexts.gameObject.SetActive(true);
 			contentText.GetComponent<RectTransform>().anchoredPosition = new Vector2(16.5f, -188);
@@ -273,6 +274,8 @@ public class GamePrizeBox : MonoBehaviour
 			
 			panel.GetComponent<RectTransform>().localScale = Vector3.one * 0.8f;
 		});
+
+		AndroidControl.Instance.SetGameEPanelState(AndroidControl.EPanel.GamePlay);
 	}
 
 	/// <summary>
