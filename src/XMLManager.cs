@@ -78,10 +78,9 @@ public class XMLManager: MonoBehaviour {
             string[] posValues = element.Attribute("position").Value.Split(',');
 
             if(posValues.Length == 2) {
-                // float.Parse uses the current culture, so a locale with comma decimals misreads
-                // these values.
-                float xValue = float.Parse(posValues[0]);              
-                float yValue = float.Parse(posValues[1]);
+                // Read with the invariant culture, so the dot decimals read alike in every locale.
+                float xValue = float.Parse(posValues[0], System.Globalization.CultureInfo.InvariantCulture);              
+                float yValue = float.Parse(posValues[1], System.Globalization.CultureInfo.InvariantCulture);
                 pos = new Vector2(xValue, yValue);
             }
             LevelIconPosDict.Add(_level, pos);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -80,6 +81,24 @@ public class StartTests : GameTestBase
         Assert.Equal(new List<char> { 'a', '0', 't' }, maps[-1].maps);
         Assert.Equal((0f, 0f), (maps[-1].range.x, maps[-1].range.y));
         Assert.Equal(new List<int> { 0, 2 }, maps[-1].answersDictionary[string.Empty]);
+    }
+
+    [Fact]
+    public void PositionsReadAlikeUnderACommaDecimalLocale()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Resources.Register("XML/LevelIcons", new TextAsset("<l><levelIcon level='1' position='120.5,-40'/></l>"));
+            Dictionary<int, Vector2> positions = null;
+            XMLManager.ReadLevelIconPosConfig(ref positions);
+            Assert.Equal((120.5f, -40f), (positions[1].x, positions[1].y));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
