@@ -70,6 +70,8 @@ public class GameSetting : MonoBehaviour
 
     public void Show()
     {
+        // A hide still playing is killed, so its callback cannot deactivate the reopened panel.
+        DOTween.Kill("settingHideTween");
         // Fill is set to 0 before activating, so the panel does not appear fully drawn for a frame
         // before the tween starts.
         PanelImageFillAmount = 0;
@@ -85,7 +87,7 @@ public class GameSetting : MonoBehaviour
     {
         PanelImageFillAmount = 1;
 
-        DG.Tweening.Sequence sequence = DOTween.Sequence();
+        DG.Tweening.Sequence sequence = DOTween.Sequence().SetId("settingHideTween");
         sequence.Append(panelImage.GetComponent<Image>().DOFillAmount(0, 0.3f));
         sequence.AppendCallback(() =>
         {
