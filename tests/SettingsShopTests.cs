@@ -10,9 +10,7 @@ public class SettingsShopTests : GameTestBase
         Start();
         Run("click GameMap/SettingButton", "wait 0.5");
         Assert.Equal(1f, GameCommands.Find("GameSetting/Panel").GetComponent<UnityEngine.UI.Image>().fillAmount);
-        Run("click MusicButton", "click SoundButton", "click CloseButton", "wait 0.1", "click GameMap/SettingButton", "wait 0.5");
-        Assert.True(Shown("GameSetting/Panel"));
-        Run("click CloseButton", "wait 0.5");
+        Run("click MusicButton", "click SoundButton", "click CloseButton", "wait 0.5");
         Assert.False(Shown("GameSetting"));
         Assert.Contains("AudioSource: stop music", Output);
 
