@@ -73,7 +73,17 @@ public class StartTests : GameTestBase
         Resources.Register("XML/DailyPuzzleMaps", new TextAsset("<m><puzzleMap characters='a,t' bonus='' maps='a,0,t,-'><answer posIndex='0,2'/></puzzleMap></m>"));
         Dictionary<int, Vector2> positions = null;
         Dictionary<int, DailyPuzzleMissionInfo> maps = null;
-        XMLManager.ReadLevelIconPosConfig(ref positions);
+        // Read under a comma-decimal locale: the dot decimals must read alike.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            XMLManager.ReadLevelIconPosConfig(ref positions);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         XMLManager.ReadDailyPuzzleMapsConfig(ref maps);
 
         Assert.Equal((120.5f, -40f), (positions[1].x, positions[1].y));
@@ -81,24 +91,6 @@ public class StartTests : GameTestBase
         Assert.Equal(new List<char> { 'a', '0', 't' }, maps[-1].maps);
         Assert.Equal((0f, 0f), (maps[-1].range.x, maps[-1].range.y));
         Assert.Equal(new List<int> { 0, 2 }, maps[-1].answersDictionary[string.Empty]);
-    }
-
-    [Fact]
-    public void PositionsReadAlikeUnderACommaDecimalLocale()
-    {
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try
-        {
-            Resources.Register("XML/LevelIcons", new TextAsset("<l><levelIcon level='1' position='120.5,-40'/></l>"));
-            Dictionary<int, Vector2> positions = null;
-            XMLManager.ReadLevelIconPosConfig(ref positions);
-            Assert.Equal((120.5f, -40f), (positions[1].x, positions[1].y));
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
     }
 
     [Fact]
