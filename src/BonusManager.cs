@@ -36,6 +36,6 @@ public class BonusManager : MonoBehaviour
             foundNumber = GameHelper.player.playerChapterInfoDictionary[level].GetBonusNumber;
             isCollected = GameHelper.player.playerChapterInfoDictionary[level].IsCollected;
         }
-        CanvasControl.Instance.gamePrizeBox.Show(foundNumber, GameHelper.Instance.MissInfoDictionary[level].GetBonusNumber, isCollected);
+        CanvasControl.Instance.gamePrizeBox.Show(foundNumber, GameHelper.Instance.MissionInfoDictionary[level].GetBonusNumber, isCollected);
     }
 }

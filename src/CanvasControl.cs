@@ -65,7 +65,7 @@ public class CanvasControl : MonoBehaviour
             gameMap.MapTutorialGameObject.SetActive(false);
         }
 
-        MissionInfo missionInfo = GameHelper.Instance.MissInfoDictionary[level];
+        MissionInfo missionInfo = GameHelper.Instance.MissionInfoDictionary[level];
         gamePrizeBox.Init(missionInfo.prizes);
 
         bool isCollected = false;

@@ -21,7 +21,7 @@ public class GameHelper : MonoBehaviour
     [SerializeField]
     private List<Sprite> hintCharacterSpriteList;
 
-    public Dictionary<int, MissionInfo> MissInfoDictionary = new Dictionary<int, MissionInfo>();
+    public Dictionary<int, MissionInfo> MissionInfoDictionary = new Dictionary<int, MissionInfo>();
     public Dictionary<int, DailyPuzzleMissionInfo> DailyPuzzleMissionDictionary = new Dictionary<int, DailyPuzzleMissionInfo>();
     public Dictionary<int, Vector2> LevelIconPosDictionary = new Dictionary<int, Vector2>();
 
@@ -102,10 +102,10 @@ public class GameHelper : MonoBehaviour
 
         // Three steps of 0.15 to 0.2 each add 0.45 to 0.6 to the loading bar in total.
         Instance.gameStart.Progress += UnityEngine.Random.Range(0.15f, 0.2f);
-        XMLManager.ReadWordConfig(ref this.MissInfoDictionary);
+        XMLManager.ReadWordConfig(ref this.MissionInfoDictionary);
         // The bonus total is the sum over every mission loaded by ReadWordConfig, so it must run
         // after that read.
-        foreach (KeyValuePair<int, MissionInfo> item in MissInfoDictionary)
+        foreach (KeyValuePair<int, MissionInfo> item in MissionInfoDictionary)
         {
             TotalBonusNumber += item.Value.GetBonusNumber;
         }

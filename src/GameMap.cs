@@ -92,8 +92,8 @@ public class GameMap : MonoBehaviour
             int foundPrizesInt = 0;
             int allPrizesInt = 0;
 
-            if (GameHelper.Instance.MissInfoDictionary.ContainsKey(j))
-                allPrizesInt = GameHelper.Instance.MissInfoDictionary[j].prizes.Count;
+            if (GameHelper.Instance.MissionInfoDictionary.ContainsKey(j))
+                allPrizesInt = GameHelper.Instance.MissionInfoDictionary[j].prizes.Count;
 
             if (GameHelper.player.playerChapterInfoDictionary.ContainsKey(j))
             {
@@ -146,10 +146,10 @@ public class GameMap : MonoBehaviour
     {
         int bonusAllNumbers = 0;
         // Sums bonus counts over every level below MaxLevel; indexing here requires
-        // MissInfoDictionary to hold each of those levels.
+        // MissionInfoDictionary to hold each of those levels.
         for (int i = 1; i < GameHelper.player.MaxLevel; i++)
         {
-            bonusAllNumbers += GameHelper.Instance.MissInfoDictionary[i].GetBonusNumber;
+            bonusAllNumbers += GameHelper.Instance.MissionInfoDictionary[i].GetBonusNumber;
         }
 
         totalBonusNumber = 0;
@@ -160,9 +160,9 @@ public class GameMap : MonoBehaviour
         // not yet collected.
         for (int i = 1; i < GameHelper.player.MaxLevel; i++)
         {
-            if(GameHelper.Instance.MissInfoDictionary.ContainsKey(i) && GameHelper.player.playerChapterInfoDictionary.ContainsKey(i))
+            if(GameHelper.Instance.MissionInfoDictionary.ContainsKey(i) && GameHelper.player.playerChapterInfoDictionary.ContainsKey(i))
             {
-                MissionInfo mInfo = GameHelper.Instance.MissInfoDictionary[i];
+                MissionInfo mInfo = GameHelper.Instance.MissionInfoDictionary[i];
                 if (mInfo.GetBonusNumber > 0 && !GameHelper.player.playerChapterInfoDictionary[i].IsCollected)
                 {
                     int foundBonusInt = GameHelper.player.playerChapterInfoDictionary[i].GetBonusNumber;

@@ -10,8 +10,8 @@ public class XMLManager: MonoBehaviour {
     /// <summary>
     /// Read word config
     /// </summary>
-    /// <param name="missInfoDictionary">Mission info dictionary.</param>
-    public static void ReadWordConfig(ref Dictionary<int, MissionInfo> missInfoDictionary) {
+    /// <param name="missionInfoDictionary">Mission info dictionary.</param>
+    public static void ReadWordConfig(ref Dictionary<int, MissionInfo> missionInfoDictionary) {
         var file = Resources.Load ("XML/Words");
         string XmlText = file.ToString ();
         System.IO.TextReader reader = new System.IO.StringReader (XmlText);
@@ -56,7 +56,7 @@ public class XMLManager: MonoBehaviour {
         }
         // The ref argument is replaced only after every chapter parsed; an exception leaves the
         // caller's dictionary unchanged.
-        missInfoDictionary = missionDict;
+        missionInfoDictionary = missionDict;
         Debug.Log ("Read Word XML Successfully ! ! !");
     }
 

@@ -24,7 +24,7 @@ public class StartTests : GameTestBase
         Assert.Contains("IronSource: banner BANNER shown", Output);
         Assert.Contains("IronSource: interstitial loaded", Output);
         Assert.Contains("AudioSource: play music", Output);
-        Assert.Equal(GameHelper.Instance.MissInfoDictionary.Values.Sum(m => m.prizes.Count), GameHelper.Instance.TotalBonusNumber);
+        Assert.Equal(GameHelper.Instance.MissionInfoDictionary.Values.Sum(m => m.prizes.Count), GameHelper.Instance.TotalBonusNumber);
     }
 
     [Fact]
