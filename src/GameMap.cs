@@ -81,26 +81,25 @@ public class GameMap : MonoBehaviour
     {
         Debug.Log("LevelIcons : " + GameHelper.Instance.LevelIconPosDictionary.Count + " || levelsPanel.childCount = " + levelsPanel.childCount);
 
-        // Level icons are the children of levelsPanel in level order, so level j uses child j - 1;
+        // Level icons are the children of levelsPanel in level order, so level i uses child i - 1;
         // the panel needs at least GameMaxLevel children and the position dictionary an entry for
         // every level.
         for (int i = 1; i <= GameHelper.GameMaxLevel; i++)
         {
-            int j = i;
-            Vector2 pos = GameHelper.Instance.LevelIconPosDictionary[j];
-            LevelIcon currLevelIcon = levelsPanel.GetChild(j - 1).GetComponent<LevelIcon>();
+            Vector2 pos = GameHelper.Instance.LevelIconPosDictionary[i];
+            LevelIcon currLevelIcon = levelsPanel.GetChild(i - 1).GetComponent<LevelIcon>();
             int foundPrizesInt = 0;
             int allPrizesInt = 0;
 
-            if (GameHelper.Instance.MissionInfoDictionary.ContainsKey(j))
-                allPrizesInt = GameHelper.Instance.MissionInfoDictionary[j].prizes.Count;
+            if (GameHelper.Instance.MissionInfoDictionary.ContainsKey(i))
+                allPrizesInt = GameHelper.Instance.MissionInfoDictionary[i].prizes.Count;
 
-            if (GameHelper.player.playerChapterInfoDictionary.ContainsKey(j))
+            if (GameHelper.player.playerChapterInfoDictionary.ContainsKey(i))
             {
-                foundPrizesInt = GameHelper.player.playerChapterInfoDictionary[j].FoundPrizeList.Count;
+                foundPrizesInt = GameHelper.player.playerChapterInfoDictionary[i].FoundPrizeList.Count;
             }
 
-            currLevelIcon.Init(j, foundPrizesInt, allPrizesInt, GameHelper.EGameMode.NormalMode);
+            currLevelIcon.Init(i, foundPrizesInt, allPrizesInt, GameHelper.EGameMode.NormalMode);
 
             // Once every level is complete, all icons show green regardless of the state Init gave
             // them.
@@ -124,11 +123,11 @@ public class GameMap : MonoBehaviour
         // moving the same cloud.
         DOTween.Kill("cloudTween", false);
         float cloudPositiveX = 850;
-        // Despite the name this is the cloud's random height, used as the y coordinate.
-        float cloudXdistance = UnityEngine.Random.Range(160f, 350f);
+        // The cloud's random height, used as the y coordinate.
+        float cloudY = UnityEngine.Random.Range(160f, 350f);
         float cloudTime = UnityEngine.Random.Range(100f, 120f);
         
-        cloud1Image.GetComponent<RectTransform>().anchoredPosition = new Vector2(cloudPositiveX, cloudXdistance);
+        cloud1Image.GetComponent<RectTransform>().anchoredPosition = new Vector2(cloudPositiveX, cloudY);
 
         var seq = DOTween.Sequence().SetId("cloudTween");
         seq.Append(cloud1Image.GetComponent<RectTransform>().DOLocalMoveX(-cloudPositiveX, cloudTime, false));
@@ -202,7 +201,7 @@ public class GameMap : MonoBehaviour
         bonusWordText.text = foundBonusNumber.ToString() + " / " + totalBonusNumber.ToString();
         // With no bonus words left the division is 0/0 and yields NaN; the widgets showing it are
         // hidden below in that case.
-        bonusWordImage.fillAmount = ((float)foundBonusNumber / (float)totalBonusNumber) * 1;
+        bonusWordImage.fillAmount = (float)foundBonusNumber / totalBonusNumber;
 
 
         // The button shows only while at least one listed level still has bonus words to find.
@@ -276,14 +275,14 @@ public class GameMap : MonoBehaviour
     }
 
 
-    public void Show(bool isNevigateToCurrentLevel = false)
+    public void Show(bool isNavigateToCurrentLevel = false)
     {
         Init();
         this.gameObject.SetActive(true);
         
         GameHelper.IsLockMapClick = false;
-        if (isNevigateToCurrentLevel == true)
-            NevigateToCurrentLevel();
+        if (isNavigateToCurrentLevel == true)
+            NavigateToCurrentLevel();
 
     }
 
@@ -296,7 +295,7 @@ public class GameMap : MonoBehaviour
         //prepare
         Init();
         // Clicks on the map are locked while the transition plays.
-        NevigateToCurrentLevel();
+        NavigateToCurrentLevel();
 
         //init
 
@@ -482,7 +481,7 @@ public class GameMap : MonoBehaviour
         AndroidControl.Instance.SetGameEPanelState(AndroidControl.EPanel.GameMap);
     }
 
-    private void NevigateToCurrentLevel()
+    private void NavigateToCurrentLevel()
     {
         // Centres on the newest unlocked level only if a child exists for it.
         if (GameHelper.player.MaxLevel - 1 < levelsPanel.childCount)
