@@ -21,7 +21,7 @@ public class GameStart : MonoBehaviour
         }
     }
 
-    List<string> l = new List<string>();
+    List<string> loadingTextList = new List<string>();
     int index;
 
     /// <summary>
@@ -29,10 +29,10 @@ public class GameStart : MonoBehaviour
     /// </summary>
     public GameStart()
     {
-        l.Add("loading");
-        l.Add("loading.");
-        l.Add("loading..");
-        l.Add("loading...");
+        loadingTextList.Add("loading");
+        loadingTextList.Add("loading.");
+        loadingTextList.Add("loading..");
+        loadingTextList.Add("loading...");
     }
 
     private IEnumerator Start()
@@ -57,8 +57,8 @@ public class GameStart : MonoBehaviour
 
     private void UpdateLoadingText()
     {
-        LoadingText.text = l[index];
-        index = (index + 1) % 4;
+        LoadingText.text = loadingTextList[index];
+        index = (index + 1) % loadingTextList.Count;
     }
 
     private void Update()
