@@ -30,8 +30,8 @@ public class GameLevelUp : MonoBehaviour
     private bool isShowCloseButton;
 
     // Layouts
-    private Vector2 pos1 = new Vector2(0, 6.5f);
-    private Vector2 pos2 = new Vector2(0, -35f);
+    private Vector2 coinsPosWithBonus = new Vector2(0, 6.5f);
+    private Vector2 coinsPosWithoutBonus = new Vector2(0, -35f);
 
     private Sequence sequence;
     private float z;
@@ -95,13 +95,13 @@ public class GameLevelUp : MonoBehaviour
             bonusWordImage.gameObject.SetActive(true);
             // With the bonus word visible the coins sit higher (6.5); without it they move down to
             // -35 to fill the space.
-            coins.GetComponent<RectTransform>().anchoredPosition = pos1;
+            coins.GetComponent<RectTransform>().anchoredPosition = coinsPosWithBonus;
         }
         //panel no bonus
         else
         {
             bonusWordImage.gameObject.SetActive(false);
-            coins.GetComponent<RectTransform>().anchoredPosition = pos2;
+            coins.GetComponent<RectTransform>().anchoredPosition = coinsPosWithoutBonus;
             actionIconImage.sprite = homeSprite;
             actionButton.onClick.AddListener(OnHomeButtonClicked);
             isShowCloseButton = false;
@@ -154,10 +154,9 @@ public class GameLevelUp : MonoBehaviour
         });
     }
 
-    void UpdateShowCoinText(int num)
+    void UpdateShowCoinText(int targetCoins)
     {
         var currentCoins = 0;
-        var targetCoins = num;
 
         // The buttons wait 1.2s, after the 1s count-up has finished, so they appear with the final
         // amount.
