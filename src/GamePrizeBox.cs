@@ -52,8 +52,8 @@ public class GamePrizeBox : MonoBehaviour
 	private ChocolateBonus[] chocolateBonusesArray;
 
 
-	private static string content1 = "The Bonus Word is a valid word but not the answer. Fill the chocolate box with Bonus Words! Tasty Bonus await when the box is full!";
-	private static string content2 = "CONGRATULATIONS! YOU HAVE COMPLETED THE PRIZE BOX.";
+	private static string progressContent = "The Bonus Word is a valid word but not the answer. Fill the chocolate box with Bonus Words! Tasty Bonus await when the box is full!";
+	private static string completeContent = "CONGRATULATIONS! YOU HAVE COMPLETED THE PRIZE BOX.";
 
 	private int prizeCoins;
 	private bool isCollected = false;
@@ -156,7 +156,7 @@ public class GamePrizeBox : MonoBehaviour
 		{
 			numberText.text = foundNumber.ToString() + "/" + bonusNumber.ToString();
 			numberText.color = Color.white;
-			contentText.text = content1.ToUpper();
+			contentText.text = progressContent.ToUpper();
 
 			collectButton.gameObject.SetActive(false);
 			closeButton.gameObject.SetActive(true);
@@ -175,7 +175,7 @@ public class GamePrizeBox : MonoBehaviour
 
 			if (isCollected == false)
 			{
-				contentText.text = content2.ToUpper();
+				contentText.text = completeContent.ToUpper();
 
 				collectButton.gameObject.SetActive(true);
 				// Pulses the collect button every 1.2 s after a 1 s delay; each call's tween runs
@@ -192,7 +192,7 @@ public class GamePrizeBox : MonoBehaviour
 			}
 			else
 			{
-				contentText.text = content2.ToUpper();
+				contentText.text = completeContent.ToUpper();
 
 				collectButton.gameObject.SetActive(false);
 				closeCornerButton.gameObject.SetActive(true);
@@ -404,15 +404,15 @@ public class GamePrizeBox : MonoBehaviour
 
 		// -1 means the current level is not a bonus level; then, as on the last one, the game goes
 		// to the map.
-		int indexOfPresetLevel = CanvasControl.Instance.gameMap.BonusLevelList.IndexOf(CanvasControl.Instance.CurrentLevel);
+		int indexOfCurrentLevel = CanvasControl.Instance.gameMap.BonusLevelList.IndexOf(CanvasControl.Instance.CurrentLevel);
 
-		if (indexOfPresetLevel != -1 && indexOfPresetLevel != (CanvasControl.Instance.gameMap.BonusLevelList.Count - 1))
+		if (indexOfCurrentLevel != -1 && indexOfCurrentLevel != (CanvasControl.Instance.gameMap.BonusLevelList.Count - 1))
 		{
-			int newLevel = CanvasControl.Instance.gameMap.BonusLevelList[indexOfPresetLevel + 1];
+			int newLevel = CanvasControl.Instance.gameMap.BonusLevelList[indexOfCurrentLevel + 1];
 
 			// The current level leaves the list before the next one starts, so this level cannot
 			// be the next target again.
-			CanvasControl.Instance.gameMap.BonusLevelList.RemoveAt(indexOfPresetLevel);
+			CanvasControl.Instance.gameMap.BonusLevelList.RemoveAt(indexOfCurrentLevel);
 
 			Sequence sequence = DOTween.Sequence();
 		
