@@ -39,7 +39,7 @@ public class GameShopping : MonoBehaviour
     [SerializeField]
     private Text IconText;
 
-    private int i;
+    private int itemIndex;
     private float speed = 0.08f;
 
     private float z;
@@ -119,17 +119,17 @@ public class GameShopping : MonoBehaviour
     }
 
     /// <summary>
-    /// Scales items to full size one at a time, dt apart. The shared counter i is reset to 0 by
-    /// Hide.
+    /// Scales items to full size one at a time, dt apart. The shared counter itemIndex is reset to
+    /// 0 by Hide.
     /// </summary>
     private IEnumerator DelayShowPanel(float dt)
     {
-        if (i < ShoppingItemList.Count)
+        if (itemIndex < ShoppingItemList.Count)
         {
             yield return new WaitForSeconds(dt);
 
-            ShoppingItemList[i].GetComponent<RectTransform>().DOScale(Vector3.one, speed);
-            i++;
+            ShoppingItemList[itemIndex].GetComponent<RectTransform>().DOScale(Vector3.one, speed);
+            itemIndex++;
 
             StartCoroutine(DelayShowPanel(dt));
         }
@@ -182,7 +182,7 @@ public class GameShopping : MonoBehaviour
     {
         AudioControl.Instance.PlaySound(AudioControl.EAudioClip.ButtonClick_SFX);       
 
-        i = 0;
+        itemIndex = 0;
         DG.Tweening.Sequence sequence = DOTween.Sequence();
         sequence.Append(panel.GetComponent<RectTransform>().DOShakeScale(0.1f, Vector3.one * 0.03f, 10, 90, true));
         sequence.Append(panel.GetComponent<RectTransform>().DOScale(Vector3.one * 0, 0.2f));
