@@ -13,8 +13,8 @@ public class LevelTests : GameTestBase
     {
         Start();
         Run("click Level1", "call GameLevelUp.Show 1 2", "wait 3");
-        Assert.Equal("+15", TextOf("CoinText"));
-        Assert.Equal((15, 2), (Coins, GameHelper.player.MaxLevel));
+        Assert.Equal("+" + GameHelper.LevelUpCoin, TextOf("CoinText"));
+        Assert.Equal((GameHelper.LevelUpCoin, 2), (Coins, GameHelper.player.MaxLevel));
         Assert.True(Shown("Star1/On"));
         Assert.False(Shown("Star2/On"));
         Assert.Equal("restart", SpriteOf("ActionIcon"));

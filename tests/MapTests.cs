@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MapTests : GameTestBase
@@ -85,8 +86,8 @@ public class MapTests : GameTestBase
         Run("click BonusWordButton", "wait 1");
         Assert.Equal(new[] { 1, 3 }, CanvasControl.Instance.gameMap.BonusLevelList);
         Assert.Equal("1/2", TextOf("BonusWordContent/LevelIcon(Clone)/BonusText"));
-        UnityEngine.UI.ScrollRect scrollRect = GameCommands.Find("BonusWordScrollView").GetComponent<UnityEngine.UI.ScrollRect>();
-        UnityEngine.UI.Slider slider = GameCommands.Find("BonusWordSlider").GetComponent<UnityEngine.UI.Slider>();
+        ScrollRect scrollRect = GameCommands.Find("BonusWordScrollView").GetComponent<ScrollRect>();
+        Slider slider = GameCommands.Find("BonusWordSlider").GetComponent<Slider>();
         slider.value = 0.3f;
         Assert.Equal(0.3f, scrollRect.verticalNormalizedPosition);
         scrollRect.verticalNormalizedPosition = 0.6f;

@@ -37,10 +37,10 @@ public class StartTests : GameTestBase
         XMLManager.ReadLevelIconPosConfig(ref positions);
         XMLManager.ReadDailyPuzzleMapsConfig(ref maps);
 
-        Assert.Equal(Enumerable.Range(1, 200), missions.Keys.OrderBy(k => k));
+        Assert.Equal(Enumerable.Range(1, GameHelper.GameMaxLevel), missions.Keys.OrderBy(k => k));
         Assert.All(missions.Values, m => Assert.InRange(m.GetBonusNumber, 1, 5));
         Assert.All(missions.Values, m => Assert.All(m.answers.Concat(m.prizes), w => Assert.All(w, c => Assert.Contains(c, m.characters))));
-        Assert.Equal(200, positions.Count);
+        Assert.Equal(GameHelper.GameMaxLevel, positions.Count);
         Assert.Equal(new List<int> { 1, 4, 7 }, maps[1].answersDictionary["act"]);
     }
 
